@@ -221,10 +221,7 @@ namespace GalbeLor.RealTimeNotification.Connect.Services
 
                 if (response.IsSuccessStatusCode)
                 {
-                    // System.Text.Json defaults match property names case-sensitively, so a
-                    // camelCase response leaves PascalCase model properties unset without raising
-                    // an error.
-                    var result = JsonSerializer.Deserialize<T>(content);
+                    var result = JsonSerializer.Deserialize<T>(content, JsonSerializerOptions.Web);
                     _logger.LogDebug("API call successful. Status: {StatusCode}", response.StatusCode);
 
                     return new ApiResponse<T>

@@ -1,0 +1,6 @@
+namespace GalbeLor.RealTimeNotification.BaseModels.Request;
+
+public class RemoveUserGroupRequestModel
+{
+    public long UserId { get; set; }
+}

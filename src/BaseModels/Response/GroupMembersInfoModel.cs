@@ -1,0 +1,7 @@
+namespace GalbeLor.RealTimeNotification.BaseModels.Response;
+
+public class GroupMembersInfoModel
+{
+    public long GroupId { get; set; }
+    public long UserId { get; set; }
+}
