@@ -188,7 +188,7 @@ public class GroupsApiClientTests : IClassFixture<StandInFixture>
             {
                 ["RealTimeNotificationApi:BaseUrl"] = "http://members.test/"
             },
-            services => services.AddHttpClient("RealTimeNotificationApiClient")
+            register: services => services.AddHttpClient("RealTimeNotificationApiClient")
                 .ConfigurePrimaryHttpMessageHandler(() => new NullBodyHandler())).GetRequiredService<IGroupsApiClient>();
 
         var members = await groups.GetGroupMembersAsync(1, Token);

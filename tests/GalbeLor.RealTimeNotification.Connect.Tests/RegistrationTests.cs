@@ -27,9 +27,8 @@ public class RegistrationTests
         Assert.Equal(new Uri("http://section.test/"), client.BaseAddress);
         Assert.Equal(TimeSpan.FromSeconds(12), client.Timeout);
 
-        var overridden = new ServiceCollection().AddLogging().AddRealTimeNotificationApiClient(
-            new ConfigurationBuilder().AddInMemoryCollection(settings).Build(),
-            o => { o.BaseUrl = "http://delegate.test/"; o.TimeoutSeconds = 5; }).BuildServiceProvider();
+        var overridden = StandInFixture.CreateServices(settings,
+            o => { o.BaseUrl = "http://delegate.test/"; o.TimeoutSeconds = 5; });
         (options, client) = Resolve(overridden, "SectionClient");
         Assert.Equal("http://delegate.test/", options.BaseUrl);
         Assert.Equal(new Uri("http://delegate.test/"), client.BaseAddress);

@@ -1,4 +1,5 @@
 using GalbeLor.ProcessGateway.Kafka.MessageBus;
+using GalbeLor.RealTimeNotification.Connect.Configuration;
 using GalbeLor.RealTimeNotification.Connect.Extensions;
 using GalbeLor.RealTimeNotification.Connect.Interfaces;
 using Microsoft.AspNetCore.Builder;
@@ -38,12 +39,13 @@ public sealed class StandInFixture : IAsyncLifetime
     }
 
     public static IServiceProvider CreateServices(Dictionary<string, string?> settings,
-        Action<IServiceCollection>? register = null)
+        Action<RealTimeNotificationApiOptions>? configureOptions = null, Action<IServiceCollection>? register = null)
     {
         var services = new ServiceCollection();
         services.AddLogging();
         services.AddSingleton<ITelvenorKafkaMessageBus, TelvenorKafkaMessageBus>();
-        services.AddRealTimeNotificationApiClient(new ConfigurationBuilder().AddInMemoryCollection(settings).Build());
+        services.AddRealTimeNotificationApiClient(
+            new ConfigurationBuilder().AddInMemoryCollection(settings).Build(), configureOptions);
         register?.Invoke(services);
         return services.BuildServiceProvider().CreateScope().ServiceProvider;
     }
