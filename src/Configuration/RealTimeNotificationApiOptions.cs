@@ -3,7 +3,7 @@ namespace GalbeLor.RealTimeNotification.Connect.Configuration;
 public class RealTimeNotificationApiOptions
 {
     /// <summary>
-    /// Matches the literal section name used in ServiceCollectionExtensions.
+    /// The configuration section that ServiceCollectionExtensions binds.
     /// </summary>
     public const string SectionName = "RealTimeNotificationApi";
     

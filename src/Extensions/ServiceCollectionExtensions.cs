@@ -21,7 +21,7 @@ namespace GalbeLor.RealTimeNotification.Connect.Extensions
         {
             // Configuration'dan RealTimeNotificationApiOptions'ı bind et
             services.Configure<RealTimeNotificationApiOptions>(
-                configuration.GetSection("RealTimeNotificationApi"));
+                configuration.GetSection(RealTimeNotificationApiOptions.SectionName));
             
             // Eğer özel configure action'ı verilmişse onu da uygula
             if (configureOptions != null)
@@ -31,7 +31,7 @@ namespace GalbeLor.RealTimeNotification.Connect.Extensions
         
             // Options'ı bir kez alıp HttpClient'a uygula
             var options = new RealTimeNotificationApiOptions();
-            configuration.GetSection("RealTimeNotificationApi").Bind(options);
+            configuration.GetSection(RealTimeNotificationApiOptions.SectionName).Bind(options);
             // The delegate is run against the local copy as well, so code overrides also affect
             // BaseUrl and Timeout on the HttpClient.
             configureOptions?.Invoke(options);
